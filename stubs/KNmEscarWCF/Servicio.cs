@@ -38,7 +38,7 @@ namespace KNmEscarWCF
             }
         }
 
-        private static void Ejecutar(string texto, string mensaje)
+        private static void Exigir(string texto, string mensaje)
         {
             if (String.IsNullOrEmpty(texto))
             {
@@ -104,7 +104,7 @@ namespace KNmEscarWCF
         public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
         {
             Sesion();
-            Ejecutar(CommandText, "CommandText vacío");
+            Exigir(CommandText, "CommandText vacío");
             Console.WriteLine(usuario + " AS_Execute " + ProviderName + ": " + CommandText + " " + Params);
         }
 
@@ -124,7 +124,7 @@ namespace KNmEscarWCF
         public void ActualizarSalidas(string pStCodProg)
         {
             Sesion();
-            Ejecutar(pStCodProg, "Código de programa vacío");
+            Exigir(pStCodProg, "Código de programa vacío");
             Console.WriteLine(usuario + " ActualizarSalidas " + pStCodProg);
         }
 

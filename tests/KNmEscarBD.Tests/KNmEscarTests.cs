@@ -10,7 +10,7 @@ namespace KNmEscarBD.Tests
 {
     public class KNmEscarTests : IDisposable
     {
-        private readonly string puerto;
+        private readonly int puerto;
         private ServiceHost host;
         private readonly KNmEscar servidor = new KNmEscar();
 
@@ -18,10 +18,10 @@ namespace KNmEscarBD.Tests
         {
             TcpListener libre = new TcpListener(IPAddress.Loopback, 0);
             libre.Start();
-            puerto = ((IPEndPoint)libre.LocalEndpoint).Port.ToString();
+            puerto = ((IPEndPoint)libre.LocalEndpoint).Port;
             libre.Stop();
-            host = Servicio.Abrir(int.Parse(puerto));
-            servidor.Set_Appserver("localhost", puerto);
+            host = Servicio.Abrir(puerto);
+            servidor.Set_Appserver("localhost", puerto.ToString());
         }
 
         public void Dispose()
@@ -45,7 +45,7 @@ namespace KNmEscarBD.Tests
         private void Reiniciar()
         {
             host.Abort();
-            host = Servicio.Abrir(int.Parse(puerto));
+            host = Servicio.Abrir(puerto);
         }
 
         [Fact]
