@@ -11,7 +11,7 @@ namespace KactusDiscovery
         {
             String nombre = typeof(T).Name.Substring(1);
             EndpointAddress direccion = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + nombre);
-            Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), direccion).CreateChannel();
+            Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), direccion).CreateChannel();
         }
     }
 }

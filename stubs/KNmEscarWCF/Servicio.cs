@@ -17,7 +17,7 @@ namespace KNmEscarWCF
         public static ServiceHost Abrir(int puerto)
         {
             ServiceHost host = new ServiceHost(typeof(Servicio));
-            host.AddServiceEndpoint(typeof(IKNmEscarWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KNmEscarWCF");
+            host.AddServiceEndpoint(typeof(IKNmEscarWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/KNmEscarWCF");
             host.Open();
             return host;
         }

@@ -57,6 +57,8 @@ namespace KNmEscarBD.Tests
             Assert.Equal(new object[] { "ana" }, datos);
             Assert.Equal(1, Ingresar("", out datos, out error));
             Assert.Equal("Usuario o clave vacíos", error);
+            Reiniciar();
+            Assert.Equal(1, Ingresar("secreta", out datos, out error));
         }
 
         [Fact]

@@ -339,13 +339,13 @@ namespace KNmEscarBD
             {
                 p_data_out = 0;
                 p_txtError = ce.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException te1)
             {
                 p_data_out = 0;
                 p_txtError = te1.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
