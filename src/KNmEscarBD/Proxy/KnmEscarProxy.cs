@@ -14,7 +14,7 @@ namespace KNmEscarBD
     [ComVisible(true)]
     public interface IKNmEscar
     {
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String pStServidor, String pStPuerto);
         Int32 ProgramLogin(Object p_data_in, [Out] out Object p_data_out, [Out] out String p_txtError);
         Int32 Generic(Object pDataIN, [Out] out Object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -37,8 +37,8 @@ namespace KNmEscarBD
         private Object g_data_in;
         private Object g_data_out;
         private String g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -286,19 +286,19 @@ namespace KNmEscarBD
         }
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
 
         }
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
 
-            com = new ServiceWrapper<IKNmEscarWCF>(valueA,valueB).Channel;
+            com = new ServiceWrapper<IKNmEscarWCF>(pStServidor,pStPuerto).Channel;
 
         }
         #region "Estados del Canal del Proxy"
