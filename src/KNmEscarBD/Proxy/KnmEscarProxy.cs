@@ -172,7 +172,7 @@ namespace KNmEscarBD
             }
             catch (TimeoutException te1)
             {
-                throw new COMException(te1.GetType().FullName + Message);
+                throw new COMException(te1.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -196,7 +196,7 @@ namespace KNmEscarBD
             }
             catch (TimeoutException te1)
             {
-                throw new COMException(te1.GetType().FullName + Message);
+                throw new COMException(te1.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -221,7 +221,7 @@ namespace KNmEscarBD
             }
             catch (TimeoutException te1)
             {
-                throw new COMException(te1.GetType().FullName + Message);
+                throw new COMException(te1.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -246,7 +246,7 @@ namespace KNmEscarBD
             }
             catch (TimeoutException te1)
             {
-                throw new COMException(te1.GetType().FullName + Message);
+                throw new COMException(te1.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -269,7 +269,7 @@ namespace KNmEscarBD
             }
             catch (TimeoutException te1)
             {
-                throw new COMException(te1.GetType().FullName + Message);
+                throw new COMException(te1.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -280,7 +280,7 @@ namespace KNmEscarBD
 
  #region "Métodos KactusAutoconsulta"
 
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         public KNmEscar()
         {
         }
@@ -379,12 +379,12 @@ namespace KNmEscarBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + Message);
+                throw new COMException(ce.GetType().FullName + MensajeInactividad);
                 
             }
             catch (TimeoutException te1)
             {
-                throw new COMException(te1.GetType().FullName + Message);
+                throw new COMException(te1.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -403,11 +403,11 @@ namespace KNmEscarBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);                
+                throw new COMException(ce.GetType().FullName + "  " + MensajeInactividad);                
             }
             catch (TimeoutException te1)
             {
-                throw new COMException(te1.GetType().FullName + "  " + Message);
+                throw new COMException(te1.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -427,11 +427,11 @@ namespace KNmEscarBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException te1)
             {
-                throw new COMException(te1.GetType().FullName + "  " + Message);
+                throw new COMException(te1.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -455,11 +455,11 @@ namespace KNmEscarBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException te1)
             {
-                throw new COMException(te1.GetType().FullName + "  " + Message);
+                throw new COMException(te1.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -483,11 +483,11 @@ namespace KNmEscarBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException te1)
             {
-                throw new COMException(te1.GetType().FullName + "  " + Message);
+                throw new COMException(te1.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -509,11 +509,11 @@ namespace KNmEscarBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException te1)
             {
-                throw new COMException(te1.GetType().FullName + "  " + Message);
+                throw new COMException(te1.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
