@@ -148,18 +148,18 @@ namespace KNmEscarBD
 
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] dataNull;
+            object[] datos;
             if (!(Data is DBNull)){
-               dataNull = (Object[])Data;
+               datos = (Object[])Data;
             }else{
-               dataNull =new Object[1];
-               dataNull[0] = "";
+               datos =new Object[1];
+               datos[0] = "";
             }         
             
             
             try
             {
-                return com.AS_DataRequest(ProviderName, dataNull);
+                return com.AS_DataRequest(ProviderName, datos);
             }
             catch (FaultException fe)
             {
@@ -168,7 +168,7 @@ namespace KNmEscarBD
             catch (CommunicationException ce)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, dataNull);
+                return com.AS_DataRequest(ProviderName, datos);
             }
             catch (TimeoutException te1)
             {
@@ -470,10 +470,7 @@ namespace KNmEscarBD
         {
             try
             {
-                Object[] arrPrograma = (Object[])pDataIN;
-                int retorno;
-                retorno = com.GenerarRMT(arrPrograma);
-                return retorno;
+                return com.GenerarRMT((Object[])pDataIN);
 
                 
             }
@@ -498,8 +495,7 @@ namespace KNmEscarBD
         {
             try
             {
-                Object[] arrPrograma = (Object[])pDataIN;                
-                com.AsignaEmpresa(arrPrograma);
+                com.AsignaEmpresa((Object[])pDataIN);
 
                 
             }
