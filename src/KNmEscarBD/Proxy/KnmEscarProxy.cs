@@ -1,11 +1,9 @@
 using System;
 using System.ServiceModel;
 using System.Runtime.InteropServices;
-using System.Runtime.CompilerServices;
 using Midas;
 using KactusDiscovery;
 using KNmEscarBD.ServiceReference;
-using System.ServiceModel.Description;
 
 
 namespace KNmEscarBD
@@ -96,11 +94,11 @@ namespace KNmEscarBD
 
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
         {
-            if (CommandText == null) { CommandText = ""; };
-            if (Params is DBNull) { Params = ""; };
+            if (CommandText == null) { CommandText = ""; }
+            if (Params is DBNull) { Params = ""; }
             object[] parametro;
 
-            if (Params is Object[] && !(Params is DBNull))
+            if (Params is Object[])
             {
                 parametro = (Object[])Params;
             }
