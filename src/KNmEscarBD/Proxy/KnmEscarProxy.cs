@@ -57,7 +57,7 @@ namespace KNmEscarBD
             {
                 throw new COMException(fe.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
                
                 InicializaServer();
@@ -72,7 +72,7 @@ namespace KNmEscarBD
                     return retorno;
                 }
             }
-            catch (TimeoutException te1)
+            catch (TimeoutException)
             {
                 InicializaServer();
 
@@ -119,7 +119,7 @@ namespace KNmEscarBD
             {
                 throw new COMException(fe.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
 
                 InicializaServer();
@@ -129,7 +129,7 @@ namespace KNmEscarBD
                 return retorno;
 
             }
-            catch (TimeoutException te1)
+            catch (TimeoutException)
             {
                 InicializaServer();
 
@@ -163,7 +163,7 @@ namespace KNmEscarBD
             {
                 throw new COMException(fe.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, datos);
@@ -187,7 +187,7 @@ namespace KNmEscarBD
             {
                 throw new COMException(fe.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -211,7 +211,7 @@ namespace KNmEscarBD
             {
                 throw new COMException(fe.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
                 
                 InicializaServer();
@@ -236,7 +236,7 @@ namespace KNmEscarBD
             {
                 throw new COMException(fe.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
                 
                 InicializaServer();
@@ -529,7 +529,7 @@ namespace KNmEscarBD
             {
                 throw new COMException(fe.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 Object[] metodo = (Object[])pDataIN;
@@ -539,7 +539,7 @@ namespace KNmEscarBD
                 return retor;
 
             }
-            catch (TimeoutException te1)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 Object[] metodo = (Object[])pDataIN;
